@@ -1,0 +1,33 @@
+using VALRELIO.Portal.Entities;
+using VALRELIO.Runtime.Biz.Service;
+using VALRELIO.Portal.Services;
+
+namespace VALRELIO.Portal.Service.Listenner
+{
+    class RegModuleAuthEvent : AbstractModuleAuthEvent
+    {
+
+        public override void DoEvent()
+        {
+            IModuleAuthPermissionService moduleauthservice = ServiceFactory.GetService <IModuleAuthPermissionService> ();
+            IModuleService moduleservice = ServiceFactory.GetService<IModuleService>();
+
+            foreach (ModuleAuthPermission authPermission in _regModuleList)
+            {
+
+                if (authPermission.ID <= 0)
+                {
+                    moduleauthservice.InsertEntity(authPermission);
+                }
+                else
+                {
+                    moduleauthservice.UpdateEntity(authPermission);
+                }
+
+            }
+        }
+
+    }
+
+    
+}
