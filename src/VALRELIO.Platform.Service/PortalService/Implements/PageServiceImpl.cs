@@ -325,6 +325,7 @@ namespace VALRELIO.Portal.Service
 
         public void MakeMenu(long frameId, bool renew)
         {
+            VALRELIO.Runtime.DataService.GSqlDataAccess.ExecuteNonQuery("default", GetMakeMenuScript(frameId, renew));
         }
 
         /// <summary>
@@ -726,18 +727,18 @@ END;";
                         {
                             ModuleMeta meta = new ModuleMeta();
                             meta.ModuleId = Convert.ToInt64(nodedetail.ChildNodes[0].InnerXml);
-                            meta.ModuleCode = nodedetail.ChildNodes[1].InnerXml;
-                            meta.ModuleName = nodedetail.ChildNodes[2].InnerXml;
-                            meta.LinkUrl = nodedetail.ChildNodes[3].InnerXml;
+                            meta.ModuleCode = nodedetail.ChildNodes[1].InnerText;
+                            meta.ModuleName = nodedetail.ChildNodes[2].InnerText;
+                            meta.LinkUrl = nodedetail.ChildNodes[3].InnerText;
                             meta.ModuleType = Convert.ToInt64(nodedetail.ChildNodes[4].InnerXml);
                             meta.OrderNo = Convert.ToInt32(nodedetail.ChildNodes[5].InnerXml);
                             meta.Enabled = Convert.ToBoolean(nodedetail.ChildNodes[6].InnerXml.ToLower());
                             meta.CreateUser = Convert.ToInt64(nodedetail.ChildNodes[7].InnerXml);
-                            meta.Description = nodedetail.ChildNodes[8].InnerXml;
+                            meta.Description = nodedetail.ChildNodes[8].InnerText;
                             meta.CreateDate = Convert.ToDateTime(nodedetail.ChildNodes[9].InnerXml);
                             meta.IsCustom = Convert.ToBoolean(nodedetail.ChildNodes[10].InnerXml.ToLower());
                             meta.Deleted = Convert.ToBoolean(nodedetail.ChildNodes[11].InnerXml.ToLower());
-                            meta.BizFullcode = nodedetail.ChildNodes[12].InnerXml;
+                            meta.BizFullcode = nodedetail.ChildNodes[12].InnerText;
                             meta.CategoryId = Convert.ToInt64(nodedetail.ChildNodes[13].InnerXml);
                             list.Add(meta);
                         }

@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
-using VALRELIO.Runtime.Common.Config;
-using VALRELIO.Runtime.Common.SOA;
 using VALRELIO.Runtime.Biz;
-using VALRELIO.Runtime.Biz.Fn.Ptl.Entities;
-using VALRELIO.Services.Identification.Context;
 
 namespace VALRELIO.Portal.Service
 {

@@ -20,7 +20,7 @@ namespace VALRELIO.Portal.Service
                 obj = Activator.CreateInstance(implType);
                 lock (thislock)
                 {
-                    _dic.Add(det, obj);
+                    _dic[det] = obj;
                 }
             }
             return (T)obj;

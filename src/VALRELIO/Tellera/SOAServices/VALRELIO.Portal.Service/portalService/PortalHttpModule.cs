@@ -4,7 +4,6 @@ using System.Configuration;
 using System.Linq;
 using System.Web;
 using VALRELIO.Services.Identification;
-using VALRELIO.Portal.Util;
 using VALRELIO.Runtime.DataService;
 
 namespace VALRELIO.Portal.Service
