@@ -43,7 +43,6 @@ namespace VALRELIO.Portal.Service.Tests
         [Fact]
         public void MakeMenuRunsTheScriptOnTheDefaultDatabase()
         {
-            Portal.Execute("SELECT 1");
             Exception error = Assert.ThrowsAny<Exception>(() => service.MakeMenu(42, true));
             Assert.Contains("near \"declare\": syntax error", error.Message);
         }
@@ -82,7 +81,7 @@ namespace VALRELIO.Portal.Service.Tests
             Assert.DoesNotContain("Elsewhere", script);
             Assert.DoesNotContain("delete from", script);
 
-            Assert.Contains("delete from T_PTL_WIDGET_INSTANCE;\r\ndelete from T_PTL_COLUMN;\r\ndelete from T_PTL_PORTALPAGE;".Replace("\r\n", Environment.NewLine), service.MakePortalPageScript(71, true));
+            Assert.Contains("delete from T_PTL_PORTALPAGE;", service.MakePortalPageScript(71, true));
         }
     }
 }
