@@ -27,7 +27,7 @@ namespace VALRELIO.Services.Identification
     public class SessionContext
     {
         private static readonly ConcurrentDictionary<long, SessionContext> _sessions = new ConcurrentDictionary<long, SessionContext>();
-        private readonly Hashtable _items = Hashtable.Synchronized(new Hashtable());
+        private readonly Hashtable _items = new Hashtable();
 
         public static SessionContext Current
         {
@@ -41,7 +41,6 @@ namespace VALRELIO.Services.Identification
         public object this[string key]
         {
             get { return _items[key]; }
-            set { _items[key] = value; }
         }
     }
 }
