@@ -12,7 +12,7 @@ namespace VALRELIO.Portal.Service.Tests
     public class PageServiceTests
     {
         private readonly IPageService service = PortalServiceFactory.GetService<IPageService>();
-        private readonly string bizCode = "Test" + Guid.NewGuid().ToString("N") + ".Orders";
+        private readonly string bizCode = "Test" + Guid.NewGuid().ToString("N") + ".R&D";
 
         private PageInfo Page(string code, string url)
         {
@@ -40,7 +40,7 @@ namespace VALRELIO.Portal.Service.Tests
             Assert.False(service.GetPagesByBizcode(Portal.Url, bizCode)[1].Enabled);
 
             Assert.Equal(bizCode.Replace(".", " > ") + " > Name of " + a, service.GetPagePathName(Portal.Url, a));
-            Assert.Contains("<ModuleCode>" + a + "</ModuleCode>", service.GetPageByCode(Portal.Url, a));
+            Assert.Contains("<ModuleCode>" + a.Replace("&", "&amp;") + "</ModuleCode>", service.GetPageByCode(Portal.Url, a));
             string script = service.GetPagesByFullcode(Portal.Url, bizCode);
             Assert.Contains("F_MODULE_CODE = '" + a + "'", script);
             Assert.Contains("F_MODULE_CODE = '" + b + "'", script);
@@ -75,8 +75,40 @@ namespace VALRELIO.Portal.Service.Tests
             Assert.True(test.service.RegisterPage(new List<PageInfo> { test.Page(code, "Web.htm") }));
             Assert.True(test.service.IsExistPage(code));
             Assert.Single(test.service.GetPagesByBizcode(test.bizCode));
+            HttpContext.Current = new HttpContext(new HttpRequest("", Portal.Url, ""), new HttpResponse(TextWriter.Null));
             Assert.True(test.service.UnRegisterPage(new[] { code }));
             Assert.False(test.service.IsExistPage(code));
+        }
+
+        [Fact]
+        public void FirstCallsAtOnceGetOneService()
+        {
+            for (int round = 0; round < 10; round++)
+            {
+                AppDomain fresh = AppDomain.CreateDomain("first calls", null, AppDomain.CurrentDomain.SetupInformation);
+                try
+                {
+                    fresh.DoCallBack(GetServiceAtOnce);
+                }
+                finally
+                {
+                    AppDomain.Unload(fresh);
+                }
+            }
+        }
+
+        private static void GetServiceAtOnce()
+        {
+            System.Threading.Barrier start = new System.Threading.Barrier(16);
+            IPageService[] got = new IPageService[16];
+            System.Threading.Thread[] threads = Enumerable.Range(0, 16).Select(i => new System.Threading.Thread(() =>
+            {
+                start.SignalAndWait();
+                got[i] = PortalServiceFactory.GetService<IPageService>();
+            })).ToArray();
+            Array.ForEach(threads, t => t.Start());
+            Array.ForEach(threads, t => t.Join());
+            Assert.Single(got.Distinct());
         }
 
         [Fact]

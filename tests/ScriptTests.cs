@@ -22,7 +22,7 @@ namespace VALRELIO.Portal.Service.Tests
             }, 5000, 9000);
 
             Assert.Contains("UPDATE T_PTL_MODULE  SET F_MODULE_NAME = N'O''Neil''s staff',F_LINK_URL = N'Hr/Staff.htm',F_BIZ_FULLCODE = N'Hr',F_DESCRIPTION = N'Staff list'", script);
-            Assert.Contains("VALUES (@MODULE_MAX_ID,@TREE_CATEGORY_ID, N'Hr.Pay',N'Pay',N'Hr/Pay.htm?m=1',1,0,True,False,N'Pay slips'", script);
+            Assert.Contains("VALUES (@MODULE_MAX_ID,@TREE_CATEGORY_ID, N'Hr.Pay',N'Pay',N'Hr/Pay.htm?m=1',1,0,1,0,N'Pay slips',0,N'", script);
             Assert.Contains("IF @MODULE_MAX_ID>5000 THEN", script);
             Assert.Contains("UPDATE VALRELIO_SEQUENCE", script);
         }
@@ -32,6 +32,8 @@ namespace VALRELIO.Portal.Service.Tests
         {
             string first = service.GetMakeMenuScript(0, false);
             Assert.Contains("select top 1 @frame_id=F_ID from t_ptl_frame;", first);
+            Assert.Contains("if(@frame_id is not null) then", first);
+            Assert.Contains("set F_IS_LEAF=1 where F_Menu=@menu_id and F_ID not in (select distinct F_PID from T_PTL_MENU_ITEM where F_Menu=@menu_id and F_PID is not null);", first);
             Assert.DoesNotContain("delete from", first);
 
             string given = service.GetMakeMenuScript(42, true);
@@ -68,7 +70,7 @@ namespace VALRELIO.Portal.Service.Tests
             string script = service.MakePortalPageScript(71, false);
 
             Assert.Contains("SET @F_LAYOUT_ID=7201;", script);
-            Assert.Contains("VALUES(@F_LAYOUT_ID+@MAX_F_LAYOUT_ID,N'Two ''wide''',3,2,4,False,now(),0);", script);
+            Assert.Contains("VALUES(@F_LAYOUT_ID+@MAX_F_LAYOUT_ID,N'Two ''wide''',3,2,4,0,now(),0);", script);
             Assert.Contains("SET @LayoutColumn_ID=7301;", script);
             Assert.Contains("VALUES(@LayoutColumn_ID+@MAX_LayoutColumn_ID,60,1,2,1,@F_LAYOUT_ID+@MAX_F_LAYOUT_ID);", script);
             Assert.Contains("SET @F_PAGE_ID=7101;", script);

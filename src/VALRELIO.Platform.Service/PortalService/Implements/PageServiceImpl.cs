@@ -50,7 +50,7 @@ namespace VALRELIO.Portal.Service
             {
                 string absoluteUri = System.Web.HttpContext.Current.Request.Url.AbsoluteUri.ToString();
                 string absolutePath = System.Web.HttpContext.Current.Request.Url.AbsolutePath.ToString();
-                return absoluteUri.Remove(absoluteUri.IndexOf(absolutePath));
+                return absoluteUri.Remove(absoluteUri.IndexOf(absolutePath, absoluteUri.IndexOf("://") + 3));
             }
             catch (System.Exception ex)
             {
@@ -272,7 +272,7 @@ namespace VALRELIO.Portal.Service
             {
                 script.AppendLine("set @frame_id=" + frameId + ";");
             }
-            script.AppendLine("if(@frame_id <> null) then");
+            script.AppendLine("if(@frame_id is not null) then");
             script.AppendLine("    select @max_menu_item_id=isnull(MAX(F_ID),0) from T_PTL_MENU_ITEM;");
             script.AppendLine("    set @max_menu_item_id_for_category=@max_menu_item_id;");
             script.AppendLine("    select @menu_id=F_MENU from T_PTL_FRAME where F_ID=@frame_id;");
@@ -314,7 +314,7 @@ namespace VALRELIO.Portal.Service
             script.AppendLine("            where (F_DELETED is null or F_DELETED = 0) and F_ENABLED=1;");
             script.AppendLine("");
             script.AppendLine("        --没有菜单项的菜单目录F_IS_LEAF值设置为1");
-            script.AppendLine("        update T_PTL_MENU_ITEM set F_IS_LEAF=1 where F_ID in (select distinct F_PID from T_PTL_MENU_ITEM where F_Menu=@menu_id);");
+            script.AppendLine("        update T_PTL_MENU_ITEM set F_IS_LEAF=1 where F_Menu=@menu_id and F_ID not in (select distinct F_PID from T_PTL_MENU_ITEM where F_Menu=@menu_id and F_PID is not null);");
             script.AppendLine("    end;");
             script.AppendLine("end;");
 
@@ -394,7 +394,7 @@ namespace VALRELIO.Portal.Service
                         strb.AppendLine("         --插入布局信息表 ");
                         strb.AppendLine("         SELECT @MAX_F_LAYOUT_ID=isnull(MAX(F_LAYOUT_ID),0) from T_PTL_LAYOUT;");
                         strb.AppendLine("         INSERT INTO T_PTL_LAYOUT (F_LAYOUT_ID,F_TITLE,F_LAYOUT_TYPE,F_COLUMN_COUNT,F_ORDER,F_IS_FORBIDDEN,F_CREATE_DATE,F_CREATE_USER)");
-                        strb.AppendLine("         VALUES(@F_LAYOUT_ID+@MAX_F_LAYOUT_ID,N'" + EscapeSql(lo.Title) + "'," + lo.LayoutType + "," + lo.ColumnCount + "," + lo.OrderNo + "," + lo.IsForbidden + ",now(),0);");
+                        strb.AppendLine("         VALUES(@F_LAYOUT_ID+@MAX_F_LAYOUT_ID,N'" + EscapeSql(lo.Title) + "'," + lo.LayoutType + "," + lo.ColumnCount + "," + lo.OrderNo + "," + (lo.IsForbidden ? 1 : 0) + ",now(),0);");
                         strb.AppendLine("         --插入布局信息列 ");
                         strb.AppendLine("         SELECT @MAX_LayoutColumn_ID =isnull(MAX(F_LAYOUTCOLUMN_ID),0) from T_PTL_LAYOUT_COLUMN;");
                         foreach (LayoutColumn lc in lo.LayoutColumn)
@@ -460,7 +460,7 @@ namespace VALRELIO.Portal.Service
             if (info != null)
             {
                 sql = string.Format(ModuleSqlStr, EscapeSql(info.ModuleCode), EscapeSql(info.ModuleName), EscapeSql(info.LinkUrl), info.ModuleType,
-                    info.OrderNo, info.Enabled, info.Deleted, EscapeSql(info.Description), info.IsCustom, info.CreateDate,
+                    info.OrderNo, info.Enabled ? 1 : 0, info.Deleted ? 1 : 0, EscapeSql(info.Description), info.IsCustom ? 1 : 0, info.CreateDate,
                     info.CreateUser, EscapeSql(info.BizFullcode), DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss"), minID);
                 strb.Append(sql);
             }
@@ -643,7 +643,7 @@ END;";
             {
                 string requestUri = combineAddress(serviceUrl, ServicePath);
                 string XmlText = "<soap:Envelope xmlns:xsi='http://www.w3.org/2001/XMLSchema-instance' xmlns:xsd='http://www.w3.org/2001/XMLSchema' xmlns:soap='http://schemas.xmlsoap.org/soap/envelope/'><soap:Body><GetModuleByCode  xmlns='http://modules.example/'><moduleCode>{0}</moduleCode></GetModuleByCode></soap:Body></soap:Envelope>";
-                XmlText = string.Format(XmlText, moduleCode);
+                XmlText = string.Format(XmlText, FilterValidChar(moduleCode));
                 SoapHttpClient client = new SoapHttpClient(requestUri);
                 string res = client.RequestResponse(XmlText);
                 XmlDocument xmldoc = new XmlDocument();
@@ -680,7 +680,7 @@ END;";
             {
                 string requestUri = combineAddress(serviceUrl, ServicePath);
                 string XmlText = "<soap:Envelope xmlns:xsi='http://www.w3.org/2001/XMLSchema-instance' xmlns:xsd='http://www.w3.org/2001/XMLSchema' xmlns:soap='http://schemas.xmlsoap.org/soap/envelope/'><soap:Body><GetScriptPagesByBizcode xmlns='http://modules.example/'><fullcode>{0}</fullcode></GetScriptPagesByBizcode></soap:Body></soap:Envelope>";
-                XmlText = string.Format(XmlText, fullcode);
+                XmlText = string.Format(XmlText, FilterValidChar(fullcode));
                 SoapHttpClient client = new SoapHttpClient(requestUri);
                 string res = client.RequestResponse(XmlText);
                 XmlDocument xmldoc = new XmlDocument();
@@ -713,7 +713,7 @@ END;";
             {
                 string requestUri = combineAddress(serviceUrl, ServicePath);
                 string XmlText = "<soap:Envelope xmlns:xsi='http://www.w3.org/2001/XMLSchema-instance' xmlns:xsd='http://www.w3.org/2001/XMLSchema' xmlns:soap='http://schemas.xmlsoap.org/soap/envelope/'><soap:Body><GetPagesByBizcode xmlns='http://modules.example/'><fullcode>{0}</fullcode></GetPagesByBizcode></soap:Body></soap:Envelope>";
-                XmlText = string.Format(XmlText, fullcode);
+                XmlText = string.Format(XmlText, FilterValidChar(fullcode));
                 SoapHttpClient client = new SoapHttpClient(requestUri);
                 string res = client.RequestResponse(XmlText);
                 XmlDocument xmldoc = new XmlDocument();

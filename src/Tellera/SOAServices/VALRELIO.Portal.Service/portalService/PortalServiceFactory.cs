@@ -13,14 +13,14 @@ namespace VALRELIO.Portal.Service
             Type t = typeof(T);
             string det = t.Namespace + "." + t.Name.Substring(1) + "Impl";
             object obj;
-            _dic.TryGetValue(det, out obj);
-            if (obj == null)
+            lock (thislock)
             {
-                Type implType = System.Reflection.Assembly.GetExecutingAssembly().GetType(det);
-                obj = Activator.CreateInstance(implType);
-                lock (thislock)
+                _dic.TryGetValue(det, out obj);
+                if (obj == null)
                 {
-                    _dic[det] = obj;
+                    Type implType = System.Reflection.Assembly.GetExecutingAssembly().GetType(det);
+                    obj = Activator.CreateInstance(implType);
+                    _dic.Add(det, obj);
                 }
             }
             return (T)obj;
