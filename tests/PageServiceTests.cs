@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Web;
 using VALRELIO.Portal.Biz.Exceptions;
 using VALRELIO.Runtime.Metadata.Model;
@@ -55,10 +56,15 @@ namespace VALRELIO.Portal.Service.Tests
         {
             // The request runs in an AppDomain of its own, as ASP.NET runs it: under Mono, System.Web takes over
             // the configuration of the domain it starts in.
-            AppDomain host = AppDomain.CreateDomain("web request", null, AppDomain.CurrentDomain.SetupInformation);
+            RunInOwnDomain(RegisterInWebRequest);
+        }
+
+        private static void RunInOwnDomain(CrossAppDomainDelegate job)
+        {
+            AppDomain host = AppDomain.CreateDomain("own domain", null, AppDomain.CurrentDomain.SetupInformation);
             try
             {
-                host.DoCallBack(RegisterInWebRequest);
+                host.DoCallBack(job);
             }
             finally
             {
@@ -85,23 +91,15 @@ namespace VALRELIO.Portal.Service.Tests
         {
             for (int round = 0; round < 10; round++)
             {
-                AppDomain fresh = AppDomain.CreateDomain("first calls", null, AppDomain.CurrentDomain.SetupInformation);
-                try
-                {
-                    fresh.DoCallBack(GetServiceAtOnce);
-                }
-                finally
-                {
-                    AppDomain.Unload(fresh);
-                }
+                RunInOwnDomain(GetServiceAtOnce);
             }
         }
 
         private static void GetServiceAtOnce()
         {
-            System.Threading.Barrier start = new System.Threading.Barrier(16);
+            Barrier start = new Barrier(16);
             IPageService[] got = new IPageService[16];
-            System.Threading.Thread[] threads = Enumerable.Range(0, 16).Select(i => new System.Threading.Thread(() =>
+            Thread[] threads = Enumerable.Range(0, 16).Select(i => new Thread(() =>
             {
                 start.SignalAndWait();
                 got[i] = PortalServiceFactory.GetService<IPageService>();
