@@ -48,8 +48,8 @@ namespace VALRELIO.Portal.Service
         {
             try
             {
-                string absoluteUri = System.Web.HttpContext.Current.Request.Url.AbsoluteUri.ToString();
-                string absolutePath = System.Web.HttpContext.Current.Request.Url.AbsolutePath.ToString();
+                string absoluteUri = System.Web.HttpContext.Current.Request.Url.AbsoluteUri;
+                string absolutePath = System.Web.HttpContext.Current.Request.Url.AbsolutePath;
                 return absoluteUri.Remove(absoluteUri.IndexOf(absolutePath, absoluteUri.IndexOf("://") + 3));
             }
             catch (System.Exception ex)

@@ -11,16 +11,16 @@ namespace VALRELIO.Portal.Service
         public static T GetService<T>()
         {
             Type t = typeof(T);
-            string det = t.Namespace + "." + t.Name.Substring(1) + "Impl";
+            string implName = t.Namespace + "." + t.Name.Substring(1) + "Impl";
             object obj;
             lock (thislock)
             {
-                _dic.TryGetValue(det, out obj);
+                _dic.TryGetValue(implName, out obj);
                 if (obj == null)
                 {
-                    Type implType = System.Reflection.Assembly.GetExecutingAssembly().GetType(det);
+                    Type implType = System.Reflection.Assembly.GetExecutingAssembly().GetType(implName);
                     obj = Activator.CreateInstance(implType);
-                    _dic.Add(det, obj);
+                    _dic.Add(implName, obj);
                 }
             }
             return (T)obj;

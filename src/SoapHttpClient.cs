@@ -33,8 +33,7 @@ namespace VALRELIO.Portal.Service
                     {
                         using (System.IO.StreamReader rd = new System.IO.StreamReader(httpWebResponse.GetResponseStream(), System.Text.Encoding.UTF8))
                         {
-                            string s = rd.ReadToEnd();
-                            return s;
+                            return rd.ReadToEnd();
                         }
                     }
                 }

@@ -21,12 +21,12 @@ namespace VALRELIO.Portal.Service.Listenner
 
             if (unitDTO != null)
             {
-                List<Module> modles = GetModule(unitDTO.BizModuleCode);
+                List<Module> modules = GetModule(unitDTO.BizModuleCode);
 
                
-                if (modles != null)
+                if (modules != null)
                 {
-                    foreach (Module model in modles)
+                    foreach (Module module in modules)
                     {
                         List<ModuleAuthPermission> in_db_permission_list = GetPermission(unitDTO);
 
@@ -45,7 +45,7 @@ namespace VALRELIO.Portal.Service.Listenner
                             permission.OrgUnitCode = unitDTO.UnitCode;
                             permission.OrgUnitID = unitDTO.UnitID;
                             permission.OrgUnitType = unitDTO.UnitType;
-                            permission.TargetID = model.ModuleId;
+                            permission.TargetID = module.ModuleId;
                             permission.FilerKey = unitDTO.FilterKey;
                             _regModuleList.Add(permission);
                         }

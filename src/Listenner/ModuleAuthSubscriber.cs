@@ -14,23 +14,23 @@ namespace VALRELIO.Portal.Service.Listenner
             if(list == null || list.Count==0)
                 return;
 
-            IModuleAuthEvent create = null;
+            IModuleAuthEvent authEvent = null;
 
             if (args.EventName == "RegAccreditEvent")
             {
-                create = new RegModuleAuthEvent();
+                authEvent = new RegModuleAuthEvent();
             
             }
 
             else if (args.EventName == "DeleteAccreditEvent")
             {
-                create = new DelModuleAuthEvent();
+                authEvent = new DelModuleAuthEvent();
             }
             foreach(OptRuleEventQuery rule in list)
             {
-                create.AddRule(rule);
+                authEvent.AddRule(rule);
             }
-            create.DoEvent();
+            authEvent.DoEvent();
         }
     }
 }

@@ -10,7 +10,6 @@ namespace VALRELIO.Portal.Service.Listenner
         public override void DoEvent()
         {
             IModuleAuthPermissionService moduleauthservice = ServiceFactory.GetService <IModuleAuthPermissionService> ();
-            IModuleService moduleservice = ServiceFactory.GetService<IModuleService>();
 
             foreach (ModuleAuthPermission authPermission in _regModuleList)
             {
